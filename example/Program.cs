@@ -20,7 +20,8 @@ namespace Example
 
         public static void Main(string[] args)
         {
-            var remaining = float.Parse(args[4], CultureInfo.InvariantCulture) * 60;
+            var minutes = Number(args[4]);
+            var remaining = minutes * 60;
             MessageBus.GameOver += isWon => Console.WriteLine($"GameOver({isWon})");
             MessageBus.PlayerDeathRevivable += () => Console.WriteLine("PlayerDeathRevivable");
             MessageBus.OnTutorial += () => Console.WriteLine("OnTutorial");
@@ -46,7 +47,7 @@ namespace Example
             gameObject.AddComponent<GameOverDelay>();
             gameObject.AddComponent<TutorialController>();
             gameTime.InjectData(Number(args[0]), Number(args[1]), Number(args[2]), bool.Parse(args[3]));
-            gameTime.InjectData(Number(args[4]));
+            gameTime.InjectData(minutes);
 
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
