@@ -16,7 +16,7 @@ namespace Example
         private const float FrameSeconds = 0.25f;
 
         private const string Commands = "commands: step SECONDS | help | pause | continue | draft | levelup N | draftclosed | "
-            + "lootbox | claim | skip | death | gameover won|lost | add N | pay N | quit";
+            + "lootbox | claim | skip | death | revive | gameover won|lost | add N | pay N | quit";
 
         public static void Main(string[] args)
         {
@@ -68,6 +68,7 @@ namespace Example
                     case "claim": GameplayMessageBus.InvokeOnClaimCritialTaskLootbox(); break;
                     case "skip": GameplayMessageBus.InvokeOnSkipWave(); break;
                     case "death": MessageBus.InvokePlayerDeathRevivable(); break;
+                    case "revive": MessageBus.InvokePlayerRevived(); break;
                     case "gameover" when words.Length > 1 && words[1] is "won" or "lost": MessageBus.InvokeGameOver(words[1] == "won"); break;
                     case "add": CurrencyHelper.AddCurrency((int)number); break;
                     case "pay": Console.WriteLine(CurrencyHelper.PayCurrency((int)number) ? "paid" : "not paid: balance too low"); break;

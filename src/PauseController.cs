@@ -5,7 +5,7 @@ using UnityEngine;
 namespace GameState
 {
     /// <summary>
-    /// Time runs at 1 only while none of the five pause reasons holds; each setter recomputes
+    /// Time runs at 1 only while none of the six pause reasons holds; each setter recomputes
     /// timescale.
     /// </summary>
     public class PauseController : MonoBehaviour
@@ -63,17 +63,28 @@ namespace GameState
             }
         }
 
+        private bool ReviveButtonShown
+        {
+            get => reviveButtonShown;
+            set
+            {
+                reviveButtonShown = value;
+                RefreshTimescale();
+            }
+        }
+
         /// <summary>
         /// Reasons are combined so closing one overlay does not resume time while another is still
         /// open.
         /// </summary>
-        private bool IsPaused => IsDraftOpen || TutorialOpen || IsLootboxPopupOpen || ResultScreenOpen || IsGamePaused;
+        private bool IsPaused => IsDraftOpen || TutorialOpen || IsLootboxPopupOpen || ResultScreenOpen || IsGamePaused || ReviveButtonShown;
 
         private bool tutorialOpen;
         private bool isGamePaused;
         private bool isDraftOpen;
         private bool isLootboxPopupOpen;
         private bool resultScreenOpen;
+        private bool reviveButtonShown;
 
         /// <summary>
         /// Subscribed in Awake and released in OnDestroy, so events still update flags while
@@ -98,6 +109,10 @@ namespace GameState
             // The result screen has no close event; it stays paused until this object is
             // destroyed.
             MessageBus.OnResultScreen += OnResultScreenOpen;
+
+            // The revive button holds time stopped until the player revives.
+            MessageBus.ShowReviveButton += OnReviveButtonShow;
+            MessageBus.PlayerRevived += OnPlayerRevived;
         }
 
         private void OnEnable()
@@ -119,6 +134,8 @@ namespace GameState
             GameplayMessageBus.OnClaimCritialTaskLootbox -= OnLootboxPopupClose;
 
             MessageBus.OnResultScreen -= OnResultScreenOpen;
+            MessageBus.ShowReviveButton -= OnReviveButtonShow;
+            MessageBus.PlayerRevived -= OnPlayerRevived;
 
             // Flags are not cleared, only time restarted, since the object is going away.
             if (IsPaused)
@@ -180,6 +197,16 @@ namespace GameState
         private void OnResultScreenOpen()
         {
             ResultScreenOpen = true;
+        }
+
+        private void OnReviveButtonShow()
+        {
+            ReviveButtonShown = true;
+        }
+
+        private void OnPlayerRevived()
+        {
+            ReviveButtonShown = false;
         }
 
         private void RefreshTimescale()

@@ -158,9 +158,10 @@ namespace GameState.Tests
         }
 
         [Fact]
-        public void DeathAndGameOverSlowTimeThenAfterTheRealTimeDelayShowTheirScreenAndStopTime()
+        public void DeathAndGameOverSlowTimeThenAfterTheRealTimeDelayShowTheirScreenAndStopTimeUntilRevive()
         {
             gameObject.AddComponent<GameOverDelay>();
+            gameObject.AddComponent<PauseController>();
             MessageBus.ShowReviveButton += () => raised.Add("revive");
             MessageBus.OnResultScreen += () => raised.Add("result");
 
@@ -171,6 +172,11 @@ namespace GameState.Tests
             Engine.Step(1);
             Assert.Equal(new[] { "revive" }, raised);
             Assert.Equal(0, UnityEngine.Time.timeScale);
+            MessageBus.InvokeOnTutorial();
+            MessageBus.InvokeOnTutorialContinue();
+            Assert.Equal(0, UnityEngine.Time.timeScale);
+            MessageBus.InvokePlayerRevived();
+            Assert.Equal(1, UnityEngine.Time.timeScale);
 
             MessageBus.InvokeGameOver(true);
             Assert.Equal(0.5f, UnityEngine.Time.timeScale);

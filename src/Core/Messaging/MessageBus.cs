@@ -14,6 +14,7 @@ namespace Core.Messaging
         public static event Action<bool> OnGamePaused;
         public static event Action OnResultScreen;
         public static event Action ShowReviveButton;
+        public static event Action PlayerRevived;
         public static event Action<float> OnRemainingGameTimeTick;
 
         /// <summary>
@@ -27,6 +28,7 @@ namespace Core.Messaging
         public static void InvokeOnTutorialContinue() => OnTutorialContinue?.Invoke();
         public static void InvokeOnResultScreen() => OnResultScreen?.Invoke();
         public static void InvokeShowReviveButton() => ShowReviveButton?.Invoke();
+        public static void InvokePlayerRevived() => PlayerRevived?.Invoke();
         public static void InvokeOnRemainingGameTimeTick(float remainingSeconds) => OnRemainingGameTimeTick?.Invoke(remainingSeconds);
 
         public static void InvokeToggleGamePause()
