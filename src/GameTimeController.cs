@@ -162,6 +162,11 @@ namespace GameState
         /// </summary>
         private void OnSkipWave()
         {
+            if (gameTimeTicker == null || isGameOver)
+            {
+                return;
+            }
+
             TickAllTickers(nextWaveInterval);
         }
     }
