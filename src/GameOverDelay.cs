@@ -41,7 +41,7 @@ namespace GameState
         private void OnGameOver(bool isWon)
         {
             TimescaleController.SetTimescale(slowMoTimescale);
-            StartCoroutine(AfterMailWinDelay());
+            StartCoroutine(AfterGameOverDelay());
         }
 
 
@@ -60,7 +60,7 @@ namespace GameState
         }
 
 
-        private IEnumerator AfterMailWinDelay()
+        private IEnumerator AfterGameOverDelay()
         {
             yield return new WaitForSecondsRealtime(delay);
 
