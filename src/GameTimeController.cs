@@ -112,7 +112,7 @@ namespace GameState
             // Clamped at zero because the ticker can overshoot past the end.
             MessageBus.InvokeOnRemainingGameTimeTick(Mathf.Max(gameTimeTicker.Remaining, 0f));
 
-            bool nextWvae = nextWaveTicker.Tick(timestepInSeconds);
+            bool nextWave = nextWaveTicker.Tick(timestepInSeconds);
             bool subWaveIncrease = increaseSubwaveTicker.Tick(timestepInSeconds);
             bool spawnMiniBoss = spawnMiniBossTicker.Tick(timestepInSeconds);
             // Becomes true once hordeHalfTime seconds have passed and is passed to miniboss spawns
@@ -124,7 +124,7 @@ namespace GameState
             bool spawnFinalBoss = timeOut && !hasSpawnedFinalBoss;
 
             // Waves keep coming after time runs out; only subwave increases and minibosses stop.
-            if (nextWvae)
+            if (nextWave)
             {
                 print($"minute {GameMinute}");
                 GameplayMessageBus.InvokeOnNextEnemyWave();
